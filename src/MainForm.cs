@@ -535,13 +535,14 @@ namespace QStarter
 				}
 			}
 			//PageUp、PageDown、End、Home、↑↓←→以及字母A～Z和F1～F12键，其次为数字键
-			if((e.KeyValue >= 33 && e.KeyValue <= 40) 
-				|| (e.KeyValue >= 65 && e.KeyValue <= 90) 
-				|| (e.KeyValue >= 112 && e.KeyValue <= 123)) 
+			// KeyCode rather than KeyValue: under Mono KeyValue also carries the modifier bits.
+			if(((int)e.KeyCode >= 33 && (int)e.KeyCode <= 40) 
+				|| ((int)e.KeyCode >= 65 && (int)e.KeyCode <= 90) 
+				|| ((int)e.KeyCode >= 112 && (int)e.KeyCode <= 123)) 
 			{
 				_keyValue = e.KeyCode.ToString();
 			}
-			else if(e.KeyValue >= 48 && e.KeyValue <= 57)
+			else if((int)e.KeyCode >= 48 && (int)e.KeyCode <= 57)
 			{
 				_keyValue = e.KeyCode.ToString().Substring(1);
 			}
