@@ -15,7 +15,7 @@ namespace MiniJSON
 		/// </summary>
 		public static object Deserialize(string json)
 		{
-			return ToObject(JToken.Parse(json));
+			return ToObject(JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }));
 		}
 
 		static object ToObject(JToken token)
