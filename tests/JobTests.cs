@@ -19,6 +19,11 @@ namespace QStarter.Tests
 			Panel.Call(p.FLP, "OnDragDrop", e);
 		}
 
+		static void DropOn(Panel p, Button dragged, Button target)
+		{
+			Drop(p, new DataObject(dragged), target.PointToScreen(new Point(target.Width / 2, target.Height / 2)));
+		}
+
 		static void DropFiles(Panel p, params string[] files)
 		{
 			Drop(p, new DataObject(DataFormats.FileDrop, files), Point.Empty);
@@ -90,12 +95,10 @@ namespace QStarter.Tests
 			using (var p = new Panel(0, "a", "b", "c", "d")) {
 				p.Form.Show();
 				Application.DoEvents();
-				var target = p.Buttons[2];
-				Drop(p, new DataObject(p.Buttons[0]), target.PointToScreen(new Point(target.Width / 2, target.Height / 2)));
+				DropOn(p, p.Buttons[0], p.Buttons[2]);
 				var expected = new[] { p.Exe("b"), p.Exe("c"), p.Exe("a"), p.Exe("d") };
 				Assert.Equal(expected, p.Shown);
-				target = p.Buttons[0];
-				Drop(p, new DataObject(p.Buttons[3]), target.PointToScreen(new Point(target.Width / 2, target.Height / 2)));
+				DropOn(p, p.Buttons[3], p.Buttons[0]);
 				expected = new[] { p.Exe("d"), p.Exe("b"), p.Exe("c"), p.Exe("a") };
 				Assert.Equal(expected, p.Shown);
 				p.Form.Hide();

@@ -41,7 +41,12 @@ namespace QStarter.Tests
 
 		public FlowLayoutPanel FLP { get { return Get<FlowLayoutPanel>(Form, "FLP"); } }
 		public Button[] Buttons { get { return FLP.Controls.Cast<Button>().ToArray(); } }
-		public string[] Shown { get { return Buttons.Select(b => Get<Dictionary<string, string>>(Form, "Apps")[b.Name]).ToArray(); } }
+		public string[] Shown {
+			get {
+				var apps = Get<Dictionary<string, string>>(Form, "Apps");
+				return Buttons.Select(b => apps[b.Name]).ToArray();
+			}
+		}
 		public ConfigForm CF { get { return Get<ConfigForm>(Form, "CF"); } }
 
 		public IDictionary<string, object> Saved()

@@ -25,7 +25,9 @@ namespace QStarter.Tests
 				var edges = new[] { new Point(2, 2), new Point(2, 297), new Point(2, 150), new Point(397, 2), new Point(397, 297),
 					new Point(397, 150), new Point(200, 2), new Point(200, 297) };
 				Assert.Equal(new[] { 13, 16, 10, 14, 17, 11, 12, 15 }, edges.Select(hit));
-				Assert.Equal(new[] { 0xA1, 2 }, new[] { Send(f, 0x201, IntPtr.Zero, new Point(200, 150)) }.SelectMany(m => new[] { m.Msg, m.WParam.ToInt32() }));
+				var drag = Send(f, 0x201, IntPtr.Zero, new Point(200, 150));
+				Assert.Equal(0xA1, drag.Msg);
+				Assert.Equal(2, drag.WParam.ToInt32());
 
 				f.isResize = 0;
 				Assert.All(edges, pt => Assert.Equal(body, hit(pt)));
