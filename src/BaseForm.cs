@@ -32,8 +32,9 @@ namespace QStarter
                     if (this.isResize > 0)
                     {
                         // LParam packs the screen X coordinate in the low 16 bits and Y in the
-                        // high 16 bits.
-                        Point vPoint = new Point((int)m.LParam & 0xFFFF,(int)m.LParam >> 16 & 0xFFFF);
+                        // high 16 bits, each signed, as screens left of or above the primary one
+                        // are negative.
+                        Point vPoint = new Point((short)((long)m.LParam & 0xFFFF),(short)((long)m.LParam >> 16 & 0xFFFF));
                         vPoint = PointToClient(vPoint);
                         // Corners are tested first, so a point near two edges resizes diagonally.
                         if (vPoint.X <= 5)

@@ -186,9 +186,9 @@ namespace QStarter
 		//拖放事件部分
 		void FLPDragEnter(object sender, DragEventArgs e)//接收文件还是重新排序
 		{
-			// External files link, while internal button drags move. This effect is what
-			// FLPDragDrop branches on.
-			e.Effect=(e.Data.GetDataPresent(DataFormats.FileDrop)) ? DragDropEffects.Link : DragDropEffects.Move; 
+			// External files link, internal button drags move, and anything else, such as text, is
+			// refused. This effect is what FLPDragDrop branches on.
+			e.Effect=(e.Data.GetDataPresent(DataFormats.FileDrop)) ? DragDropEffects.Link : (e.Data.GetDataPresent(typeof(Button)) ? DragDropEffects.Move : DragDropEffects.None); 
 		}
 		void FLPDragDrop(object sender, DragEventArgs e)
 		{
@@ -265,15 +265,15 @@ namespace QStarter
 		//排序
 		void CMSSortClick(object sender, EventArgs e)
 		{
-			// Keys are file names without extension. Two apps with the same name in different
-			// folders make Add throw.
+			// Keys are the full paths, sorted by file name without extension, so two apps with the
+			// same name in different folders both stay.
 			var temp = new Dictionary<string, string>();
 			foreach (string item in Apps.Values) {
-				temp.Add(Path.GetFileNameWithoutExtension(item),item);
+				temp.Add(item,item);
 			}
 			var temp2 = new string[temp.Count];
 			temp.Keys.CopyTo(temp2,0);
-			Array.Sort(temp2);
+			Array.Sort(temp2, (a, b) => string.Compare(Path.GetFileNameWithoutExtension(a), Path.GetFileNameWithoutExtension(b)));
 			Apps.Clear();
 			string name = string.Empty;
 			for (int j = 0; j < temp2.Length; j++) {
@@ -287,7 +287,15 @@ namespace QStarter
 		void CMSDelClick(object sender, EventArgs e)
 		{
 			Apps.Remove(CMS.SourceControl.Name);//根据控件名移除
+			// Copied so that the next Add appends instead of reusing the freed slot, which would
+			// take Apps.Values out of the buttons' order.
+			Apps = new Dictionary<string, string>(Apps);
 			FLP.Controls.RemoveByKey(CMS.SourceControl.Name);
+			// RemoveByKey does not dispose, so the button and its icon are released here.
+			if (CMS.SourceControl.BackgroundImage != null) {
+				CMS.SourceControl.BackgroundImage.Dispose();
+			}
+			CMS.SourceControl.Dispose();
 			IsConfigChange = true;
 		}
 		//按钮永远无法获得焦点
@@ -562,14 +570,17 @@ namespace QStarter
 		{
 			lbTitle.Focus();
 			// A length of 1 or less means the placeholder text, so the hotkey is unregistered
-			// instead. Id 0 matches the WParam check in BaseForm.
+			// instead. Id 0 matches the WParam check in BaseForm. The old hotkey shares that id, so
+			// it is unregistered first and registered again if the new one fails.
 			if(tbHotKey.Text.Length > 1)
 			{
+				HotKey.UnRegKey(mainForm.Handle, 0);
 				string _s = HotKey.RegKeyFromString(mainForm.Handle, 0, tbHotKey.Text);
 				if(_s.Length > 0)
 				{
 					MessageBox.Show(_s);
 					tbHotKey.Text = mainForm.Configs["HotKey"].ToString();
+					HotKey.RegKeyFromString(mainForm.Handle, 0, tbHotKey.Text);
 				}
 			}
 			else

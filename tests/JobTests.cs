@@ -98,6 +98,8 @@ namespace QStarter.Tests
 				DropOn(p, p.Buttons[0], p.Buttons[2]);
 				var expected = new[] { p.Exe("b"), p.Exe("c"), p.Exe("a"), p.Exe("d") };
 				Assert.Equal(expected, p.Shown);
+				Drop(p, new DataObject(DataFormats.Text, "text"), p.Buttons[1].PointToScreen(new Point(26, 26)));
+				Assert.Equal(expected, p.Shown);
 				DropOn(p, p.Buttons[3], p.Buttons[0]);
 				expected = new[] { p.Exe("d"), p.Exe("b"), p.Exe("c"), p.Exe("a") };
 				Assert.Equal(expected, p.Shown);
@@ -118,14 +120,21 @@ namespace QStarter.Tests
 		{
 			using (var p = new Panel(0, "delta", "alpha", "charlie", "bravo")) {
 				p.Form.Show();
+				string other = Path.Combine(Directory.CreateDirectory(Path.Combine(p.Dir, "other")).FullName, "alpha.exe");
+				File.WriteAllText(other, "");
+				DropFiles(p, other);
 				MenuOn(p, p.Buttons[0], "CMSSort");
-				Assert.Equal(new[] { "alpha", "bravo", "charlie", "delta" }.Select(p.Exe), p.Shown);
-				MenuOn(p, p.Buttons[1], "CMSDel");
-				Assert.Equal(new[] { "alpha", "charlie", "delta" }.Select(p.Exe), p.Shown);
-				string log = Panel.NativeStderr(() => MenuOn(p, p.Buttons[2], "CMSOpenF"));
+				Assert.Equal(new[] { "alpha", "alpha", "bravo", "charlie", "delta" }, p.Shown.Select(Path.GetFileNameWithoutExtension));
+				MenuOn(p, p.Buttons[2], "CMSDel");
+				Assert.Equal(new[] { "alpha", "alpha", "charlie", "delta" }, p.Shown.Select(Path.GetFileNameWithoutExtension));
+				string log = Panel.NativeStderr(() => MenuOn(p, p.Buttons[3], "CMSOpenF"));
 				Assert.Contains("ShellExecute open " + p.Dir + "\n", log);
+				File.WriteAllText(p.Exe("echo"), "");
+				DropFiles(p, p.Exe("echo"));
+				var shown = p.Shown;
+				Assert.Equal(p.Exe("echo"), shown[4]);
 				p.Form.Hide();
-				Assert.Equal(new[] { "alpha", "charlie", "delta" }.Select(p.Exe), p.SavedApps());
+				Assert.Equal(shown, p.SavedApps());
 			}
 		}
 

@@ -61,7 +61,8 @@ namespace QStarter.Tests
 				Assert.Equal("无", box.Text);
 				Panel.Call(box, "OnKeyDown", new KeyEventArgs(Keys.F1 | Keys.Control));
 				Assert.Equal("Ctrl + F1", box.Text);
-				Panel.Call(box, "OnKeyUp", new KeyEventArgs(Keys.F1 | Keys.Control));
+				string log = Panel.NativeStderr(() => Panel.Call(box, "OnKeyUp", new KeyEventArgs(Keys.F1 | Keys.Control)));
+				Assert.Equal("UnregisterHotKey id=0\nRegisterHotKey id=0 modifiers=2 key=112\n", log);
 				Assert.Equal("Ctrl + F1", p.Form.Configs["HotKey"]);
 
 				p.Form.Show();
