@@ -154,13 +154,13 @@ namespace QStarter
 			int temp = 0;
 			// Any missing or non-integer key ends the process, so every caller can rely on a valid
 			// int.
-			bool null3 = false;
+			bool invalid = false;
 			if (Configs.ContainsKey(key)) {
-				null3 = !int.TryParse(Configs[key].ToString(),out temp);
+				invalid = !int.TryParse(Configs[key].ToString(),out temp);
 			}else{
-				null3 = true;
+				invalid = true;
 			}
-			if(null3){
+			if(invalid){
 				MessageBox.Show("配置文件错误");
 				System.Environment.Exit(0);
 			}
