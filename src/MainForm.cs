@@ -453,7 +453,7 @@ namespace QStarter
 					{
 						_key = (Keys)Enum.Parse(typeof(Keys), "D" + _arr[1].Trim());
 					}
-					if((_modifiers != 0)&& ((int)_key != 0))
+					if((_modifiers != 0)&& (_key != Keys.None))
 					{
 						o_s = RegKey(hwnd, keyId, _modifiers, _key);
 					}
@@ -527,7 +527,7 @@ namespace QStarter
 		{
 			string _modifier = string.Empty;
 			string _keyValue = string.Empty;
-			if((int)e.Modifiers != 0)
+			if(e.Modifiers != Keys.None)
 			{
 				if(e.Control)
 				{
@@ -544,13 +544,13 @@ namespace QStarter
 			}
 			//PageUp、PageDown、End、Home、↑↓←→以及字母A～Z和F1～F12键，其次为数字键
 			// KeyCode rather than KeyValue: under Mono KeyValue also carries the modifier bits.
-			if(((int)e.KeyCode >= 33 && (int)e.KeyCode <= 40) 
-				|| ((int)e.KeyCode >= 65 && (int)e.KeyCode <= 90) 
-				|| ((int)e.KeyCode >= 112 && (int)e.KeyCode <= 123)) 
+			if((e.KeyCode >= Keys.PageUp && e.KeyCode <= Keys.Down) 
+				|| (e.KeyCode >= Keys.A && e.KeyCode <= Keys.Z) 
+				|| (e.KeyCode >= Keys.F1 && e.KeyCode <= Keys.F12)) 
 			{
 				_keyValue = e.KeyCode.ToString();
 			}
-			else if((int)e.KeyCode >= 48 && (int)e.KeyCode <= 57)
+			else if(e.KeyCode >= Keys.D0 && e.KeyCode <= Keys.D9)
 			{
 				_keyValue = e.KeyCode.ToString().Substring(1);
 			}
