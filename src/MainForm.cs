@@ -89,8 +89,8 @@ namespace QStarter
 					if (ext == ".lnk") {
 						// For a shortcut, its target is stored rather than the .lnk path. Other
 						// extensions are ignored.
-						WshShellClass ws = new WshShellClass();var s = ws.CreateShortcut(file);
-						IWshShortcut link = (IWshShortcut)s;
+						WshShellClass ws = new WshShellClass();
+						IWshShortcut link = (IWshShortcut)ws.CreateShortcut(file);
 						f = link.TargetPath;
 					}else{
 						f = file;
@@ -101,11 +101,10 @@ namespace QStarter
 		}
 		//创建按钮
 		void CreateButton(string fullname){
-			string pre = "btn";
 			// The button name is derived from the path hash, so the same target path always maps
 			// to the same key. A duplicate drop, or a .lnk pointing to an exe that is already
 			// listed, is skipped.
-			string name = pre+fullname.GetHashCode();
+			string name = "btn"+fullname.GetHashCode();
 			if (!Apps.ContainsKey(name)) {
 				Apps.Add(name, fullname);
 				Button B = new Button();
@@ -265,20 +264,16 @@ namespace QStarter
 		//排序
 		void CMSSortClick(object sender, EventArgs e)
 		{
-			// Keys are the full paths, sorted by file name without extension, so two apps with the
-			// same name in different folders both stay.
-			var temp = new Dictionary<string, string>();
-			foreach (string item in Apps.Values) {
-				temp.Add(item,item);
-			}
-			var temp2 = new string[temp.Count];
-			temp.Keys.CopyTo(temp2,0);
-			Array.Sort(temp2, (a, b) => string.Compare(Path.GetFileNameWithoutExtension(a), Path.GetFileNameWithoutExtension(b)));
+			// The full paths are sorted by file name without extension, so two apps with the same
+			// name in different folders both stay.
+			var paths = new string[Apps.Count];
+			Apps.Values.CopyTo(paths,0);
+			Array.Sort(paths, (a, b) => string.Compare(Path.GetFileNameWithoutExtension(a), Path.GetFileNameWithoutExtension(b)));
 			Apps.Clear();
 			string name = string.Empty;
-			for (int j = 0; j < temp2.Length; j++) {
-				name = "btn"+temp[temp2[j]].GetHashCode();
-				Apps.Add(name,temp[temp2[j]]);
+			for (int j = 0; j < paths.Length; j++) {
+				name = "btn"+paths[j].GetHashCode();
+				Apps.Add(name,paths[j]);
 				FLP.Controls.SetChildIndex(FLP.Controls.Find(name,false)[0],j);
 			}
 			IsConfigChange = true;
@@ -503,7 +498,7 @@ namespace QStarter
 			// The checkboxes mean "locked", which is the inverse of the flags: isLocation or
 			// isResize at 0 means locked.
 			this.cbLocation.Checked = (mainForm.isLocation > 0 ? false : true);
-			this.cbReSize.Checked = (mainForm.isResize > 0 ? false : true); ;
+			this.cbReSize.Checked = (mainForm.isResize > 0 ? false : true);
 			this.cbFocusHide.Checked = (mainForm.ConfigToInt("FocusHide") > 0 ? true : false);
 			this.colorDialog.Color = Color.FromArgb(mainForm.ConfigToInt("ColorR"), mainForm.ConfigToInt("ColorG"), mainForm.ConfigToInt("ColorB"));
 		}
